@@ -88,4 +88,10 @@ namespace DalvaTia
             return Type;
         }
     }
+
+    public enum SystemArch
+    {
+        x86,
+        x64
+    }
 }
