@@ -331,12 +331,12 @@ namespace DalvaTia
 
                 InstallFile file = (sender as Button).Tag as InstallFile;
 
-                _currentFileDownloading_PART = Path.Combine(_folderLocation, file + "_PART");
+                string tempName = Path.Combine(_folderLocation, file + "_PART");
 
-                if (File.Exists(_currentFileDownloading_PART)) //yeah yeah i know
-                    File.Delete(_currentFileDownloading_PART);
+                if (File.Exists(tempName)) //yeah yeah i know
+                    File.Delete(tempName);
 
-                DownloadFile(file, _currentFileDownloading_PART);
+                DownloadFile(file, tempName);
 
                 file.InstallCheckBox.Visibility = System.Windows.Visibility.Visible;
             }
@@ -382,7 +382,6 @@ namespace DalvaTia
         {
             try
             {
-                _CurrentInstallFile = file;
                 Uri downloadUri = new Uri(file.Uri);
                 string path = Path.Combine(_folderLocation, file.FileName);
 
@@ -391,6 +390,8 @@ namespace DalvaTia
                     ShowMessage("Another file is currently downloading");
                     return;
                 }
+                _CurrentInstallFile = file;
+                _currentFileDownloading_PART = tempName;
                 if (File.Exists(path))
                 {
                     bool? res = _DownloadOnlyCheckBox.IsChecked;
@@ -406,6 +407,7 @@ namespace DalvaTia
                 {
                     btnCancel.Visibility = System.Windows.Visibility.Visible;
                     _currentFileDownloading = file.FileName;
+                    _downloadStatus = true;
 
                     client.DownloadFileAsync(downloadUri, tempName);
 
@@ -455,7 +457,7 @@ namespace DalvaTia
         {
             try
             {
-                if (pBar.Visibility == Visibility.Collapsed)
+                if (pBar.Visibility != Visibility.Visible)
                 {
                     pBar.Visibility = Visibility.Visible;
                     lblTest.Visibility = Visibility.Visible;
@@ -513,6 +515,7 @@ namespace DalvaTia
                 }
                 else
                 {
+                    _downloadStatus = false;
                     ShowMessage("Error while downloading file");
                 }
             }
