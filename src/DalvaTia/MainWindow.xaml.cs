@@ -295,7 +295,8 @@ namespace DalvaTia
                     
                     item.InstallButton = button;
 
-                    item.Click += (sender, e) => Button_Click(button, null);
+                    item.Click -= InstallFile_Click;
+                    item.Click += InstallFile_Click;
                     #endregion
 
                     #region CheckBox
@@ -318,6 +319,14 @@ namespace DalvaTia
             }
 
             return grid;
+        }
+
+        /// <summary>
+        /// Called when Install All clicks a file, clicks the file's current button.
+        /// </summary>
+        private void InstallFile_Click(object sender, EventArgs e)
+        {
+            Button_Click((sender as InstallFile).InstallButton, null);
         }
         /// <summary>
         /// Called when one of the <see cref="buttonsStackPanel"/>  buttons are clicked, determines weather a file needs to be installed or downloaded.
@@ -369,7 +378,7 @@ namespace DalvaTia
             catch (Exception ex)
             {
                 ShowMessage("Error:" + ex.Message);
-                _event.Set();
+                if (_wait) _event.Set();
             }
         }
 
@@ -397,7 +406,7 @@ namespace DalvaTia
                     bool? res = _DownloadOnlyCheckBox.IsChecked;
                     if (res == false)
                         RunInstaller(path, file);
-                    else
+                    else if (_wait)
                         _event.Set();
                     return;
                 }
@@ -418,6 +427,7 @@ namespace DalvaTia
             catch (Exception ex)
             {
                 ShowMessage("Error: " + ex.Message);
+                if (_wait) _event.Set();
             }
         }
         /// <summary>
@@ -499,24 +509,28 @@ namespace DalvaTia
                         bool? res = _DownloadOnlyCheckBox.IsChecked;
                         if (res == false)
                             RunInstaller(_currentFileDownloading, _CurrentInstallFile);
-                        else
+                        else if (_wait)
                         {
                             _event.Set();
                         }
                     }
                     catch (Exception ex)
                     {
+                        _downloadStatus = false;
                         ShowMessage("Error: " + ex.Message + " " + _folderLocation + "->" + _currentFileDownloading);
+                        if (_wait) _event.Set();
                     }
                 }
                 else if (!_downloadStatus)
                 {
                     ShowMessage("Error: " + e.Error);
+                    if (_wait) _event.Set();
                 }
                 else
                 {
                     _downloadStatus = false;
                     ShowMessage("Error while downloading file");
+                    if (_wait) _event.Set();
                 }
             }
             catch (Exception ex)
