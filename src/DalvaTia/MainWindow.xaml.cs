@@ -147,8 +147,7 @@ namespace DalvaTia
 
                 using (TextReader reader = new StreamReader(localguide))
                 {
-                    FileList temp = new FileList();
-                    temp = (FileList)deserializer.Deserialize(reader);
+                    FileList temp = (FileList)deserializer.Deserialize(reader);
                     _xmlFileData = temp.ListFiles;
                 }
 
@@ -270,7 +269,7 @@ namespace DalvaTia
             int counter = 0;
             foreach (var file in groups)
             {
-                var gtb = new TextBlock() { Text = string.Format("{0}", file.Key) };
+                var gtb = new TextBlock() { Text = file.Key };
                 gtb.Margin = new Thickness(4, 2, 0, 0);
                 grid.Children.Add(gtb);
                 Grid.SetRow(gtb, counter++);
@@ -403,8 +402,7 @@ namespace DalvaTia
                 _currentFileDownloading_PART = tempName;
                 if (File.Exists(path))
                 {
-                    bool? res = _DownloadOnlyCheckBox.IsChecked;
-                    if (res == false)
+                    if (_DownloadOnlyCheckBox.IsChecked == false)
                         RunInstaller(path, file);
                     else if (_wait)
                         _event.Set();
@@ -474,7 +472,7 @@ namespace DalvaTia
                 }
 
                 pBar.Value = e.ProgressPercentage;
-                int percentage = (int)(((double)pBar.Value / (double)pBar.Maximum) * 100);
+                int percentage = (int)(pBar.Value / pBar.Maximum * 100);
                 lblTest.Text = percentage.ToString() + "%";
                 if (pBar.Value == pBar.Maximum)
                 {
@@ -506,8 +504,7 @@ namespace DalvaTia
                         _downloadStatus = false;
                         btnCancel.Visibility = System.Windows.Visibility.Hidden;
 
-                        bool? res = _DownloadOnlyCheckBox.IsChecked;
-                        if (res == false)
+                        if (_DownloadOnlyCheckBox.IsChecked == false)
                             RunInstaller(_currentFileDownloading, _CurrentInstallFile);
                         else if (_wait)
                         {
