@@ -262,10 +262,10 @@ namespace DalvaTia
             Grid grid = new Grid();
             //Create my 2 columns
             grid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
-            grid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Auto) });
+            grid.ColumnDefinitions.Add(new ColumnDefinition() { Width = GridLength.Auto });
 
 
-            for (int i = 0; i < rows; i++) grid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(0, GridUnitType.Auto) });
+            for (int i = 0; i < rows; i++) grid.RowDefinitions.Add(new RowDefinition() { Height = GridLength.Auto });
             int counter = 0;
             foreach (var file in groups)
             {
