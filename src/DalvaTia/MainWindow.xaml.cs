@@ -468,12 +468,12 @@ namespace DalvaTia
                 if (pBar.Visibility != Visibility.Visible)
                 {
                     pBar.Visibility = Visibility.Visible;
-                    lblTest.Visibility = Visibility.Visible;
+                    lblPercentage.Visibility = Visibility.Visible;
                 }
 
                 pBar.Value = e.ProgressPercentage;
                 int percentage = (int)(pBar.Value / pBar.Maximum * 100);
-                lblTest.Text = percentage.ToString() + "%";
+                lblPercentage.Text = percentage.ToString() + "%";
                 if (pBar.Value == pBar.Maximum)
                 {
                     ResetPbar();
@@ -544,8 +544,8 @@ namespace DalvaTia
             {
                 pBar.Value = 0;
                 pBar.Visibility = Visibility.Hidden;
-                lblTest.Text = "";
-                lblTest.Visibility = Visibility.Hidden;
+                lblPercentage.Text = "";
+                lblPercentage.Visibility = Visibility.Hidden;
             }
             catch (Exception ex)
             {
